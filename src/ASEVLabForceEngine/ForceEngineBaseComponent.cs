@@ -23,7 +23,6 @@ namespace ASEVLabForceEngine
             forceObj = obj;
             if (obj != null)
             {
-                // Only BindForceObject sets forceObj; the Bind overloads set only forceComponent.
                 forceComponent = obj.AddComponent<T>();
                 if (forceComponent != null)
                 {
@@ -36,6 +35,7 @@ namespace ASEVLabForceEngine
         {
             base.Bind(entityID);
             var obj = engine.GetForceObjectByGameObject(this.GO);
+            forceObj = obj;
             if (obj != null)
             {
                 forceComponent = obj.AddComponent<T>();
@@ -54,6 +54,7 @@ namespace ASEVLabForceEngine
             if (childObj != null)
             {
                 var obj = engine.GetForceObjectByGameObject(childObj.gameObject);
+                forceObj = obj;
                 if (obj != null)
                 {
                     forceComponent = obj.AddComponent<T>();
@@ -101,9 +102,5 @@ namespace ASEVLabForceEngine
             }
             return null;
         }
-    }
-
-    public interface IForceEngineBaseComponent
-    {
     }
 }

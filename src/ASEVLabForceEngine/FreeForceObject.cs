@@ -2,11 +2,8 @@ using System;
 using System.Collections.Concurrent;
 using UnityEngine;
 using Nd.VLab.ForceEngine;
-using ASEVLabEntityComponent;
-using Entity;
 using Autofac;
 using ASETool;
-using ASEService;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using Autofac;
-using Entity;
 using Nd.VLab.ForceEngine;
 using UnityEngine;
 using ASETool;
@@ -344,5 +343,53 @@ namespace ASEVLabForceEngine
         /// Turns the iron behaviour of the bound object on or off.
         /// </summary>
         void IsEnableIron(bool enable);
+    }
+
+    /// <summary>
+    /// 滑轮组
+    /// </summary>
+    public interface IPulleyGroupAction : IForceEngineBaseComponent
+    {
+        bool BindDynamicGroupTransform(string transformPath, int moveAxis);
+
+        bool BindHandleTransform(string transformPath, int moveAxis);
+
+        bool BindPulleyTransform(string pulleyId, string transformPath, int rotateAxis);
+
+        bool BindTrayTransform(string transformPath, int moveAxis);
+
+        bool CreatePulley(string pulleyId, string transformPath, int rotateAxis);
+
+        bool DeletePulley(string pulleyId);
+
+        bool PutPulleyIntoDynamicGroup(string pulleyId);
+
+        bool PutPulleyIntoStaticGroup(string pulleyId);
+
+        bool RemovePulleyFromDynamicGroup(string pulleyId);
+
+        bool RemovePulleyFromStaticGroup(string pulleyId);
+
+        void SetEffectiveLineNumber(int effectiveLineNumber);
+
+        void ChangePulleyGroupType(int _type);
+
+        bool SetHandleConnectPulley(string pulleyId, int dir);
+
+        float GetHandleForceValue();
+
+        void SetTrayMass(float value);
+
+        bool InitLineRope(string pulleyId, string _startpath, string _endpath, string _body, string _pulleypath, int _type);
+
+        bool RopeDefaultSetting(string _matpath, float _radius);
+
+        bool DeleteRope(string ropeId);
+
+        bool SetTrayConnectPulley(string pulleyId, int dir);
+
+        void SetDragObject(bool input);
+
+        bool SetMaxMoveDis(float dis);
     }
 }

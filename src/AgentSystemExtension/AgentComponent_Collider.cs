@@ -1,8 +1,6 @@
 using System;
 using AgentAttributeInCSharp;
 using UnityEngine;
-using VLabForceEngineHelper;
-using VLabForceEngineHelper;
 using System.Diagnostics;
 using AgentSystem;
 using Autofac;

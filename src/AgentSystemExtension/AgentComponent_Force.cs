@@ -1,7 +1,5 @@
 using AgentAttributeInCSharp;
 using UnityEngine;
-using VLabForceEngineHelper;
-using VLabForceEngineHelper;
 using AgentSystem;
 using Autofac;
 using ASEVLabForceEngine;

@@ -4,8 +4,6 @@ using AgentAttributeInCSharp;
 using Autofac;
 using ASEVLabForceEngine;
 using UnityEngine;
-using VLabForceEngineHelper;
-using VLabForceEngineHelper;
 using AgentSystem;
 using NLua;
 namespace AgentSystemExtension

@@ -4,7 +4,6 @@ using ASETool;
 using ASEVLabForceEngine;
 using UnityEngine;
 using Nd.VLab.ForceEngine;
-using Tomato;
 
 namespace AgentSystemExtension
 {

@@ -6,7 +6,6 @@ using Autofac;
 using ASEVLabForceEngine;
 using Nd.VLab.ForceEngine;
 using NLua;
-using Tomato;
 
 namespace AgentSystemExtension
 {

@@ -1,13 +1,10 @@
 using System;
 using AgentSystem;
-using VLabForceEngine;
 using AgentAttributeInCSharp;
 using Autofac;
 using UnityEngine;
 using ASETool;
 using NLua;
-using AgentSystem.SR;
-using Object = UnityEngine.Object;
 using ASEVLabForceEngine;
 
 namespace AgentSystemExtension
