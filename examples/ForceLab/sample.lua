@@ -25,7 +25,7 @@ local force = AgentComponent_Force()
 force.Owner = agent
 force:BindForceObject(cartId)
 force:AddConstantForce('', Vector3(0, 10, 0), true)
-print('final force', body:GetFinalForce('', 65535))
+print('final force y', body:GetFinalForce('', 65535).y)
 
 local spring = AgentComponent_SpringLink()
 spring.Owner = agent
