@@ -58,8 +58,9 @@ namespace ASEVLabForceEngine
                     Debug.LogError("child_path路径不存在");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debug.LogError("Error: " + ex.Message);
             }
             return false;
         }
@@ -73,8 +74,9 @@ namespace ASEVLabForceEngine
                     return forceComponent.SetBounceMaterialType(colliderPath, (BounceMaterialType)bounceType);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debug.LogError("Error: " + ex.Message);
             }
             return false;
         }
@@ -88,8 +90,9 @@ namespace ASEVLabForceEngine
                     return forceComponent.SetColliderIsTrigger(colliderPath, isTrigger);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debug.LogError("Error: " + ex.Message);
             }
             return false;
         }
@@ -108,8 +111,9 @@ namespace ASEVLabForceEngine
                     return true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debug.LogError("Error: " + ex.Message);
             }
             return false;
         }

@@ -86,8 +86,8 @@ namespace ASEVLabForceEngine
         public void SetEnable(string objectId, bool enable)
         {
             var temp = engine.GetForceObject(objectId);
-            // Throws if objectId is unknown, since no null check is made.
-            temp.SetEnable(enable);
+            // An unknown objectId is ignored.
+            temp?.SetEnable(enable);
         }
 
         public void StartSimulation()

@@ -141,19 +141,18 @@ namespace ASEVLabForceEngine
                 return false; 
             } 
              
-            // The lookup result is used without a null check, so an unknown id reaches
-            // obj.UnityObject with a null obj.
+            // An unknown id leaves child null, so the call fails below.
             ForceObject obj = engine.GetForceObject(targetObjectId.ToString()); 
             Transform child = null; 
             // An empty path means the target object itself; any other string is resolved with
             // Transform.Find relative to it.
             if (targetChildPath == "")
             { 
-                child = obj.UnityObject.transform; 
+                child = obj?.UnityObject.transform; 
             } 
             else 
             { 
-                child = obj.UnityObject.transform.Find(targetChildPath);
+                child = obj?.UnityObject.transform.Find(targetChildPath);
             } 
 
             if (child != null) 
@@ -183,11 +182,11 @@ namespace ASEVLabForceEngine
             Transform child = null; 
             if (targetChildPath == "") 
             { 
-                child = obj.UnityObject.transform; 
+                child = obj?.UnityObject.transform; 
             } 
             else 
             { 
-                child = obj.UnityObject.transform.Find(targetChildPath);
+                child = obj?.UnityObject.transform.Find(targetChildPath);
             } 
 
             if (child != null) 

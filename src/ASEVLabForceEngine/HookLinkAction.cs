@@ -121,9 +121,9 @@ namespace ASEVLabForceEngine
                 return false;
             }
 
-            // Positions are in each root's local space, so the connection stays correct if the
-            // roots later move.
-            var targetPosition = targetRoot.InverseTransformPoint(targetAnchor.position);
+            // Positions are in the local space of the object each side attaches to, so the
+            // connection stays correct if they later move.
+            var targetPosition = targetObj.UnityObject.transform.InverseTransformPoint(targetAnchor.position);
             var selfPosition = selfRoot.InverseTransformPoint(selfAnchor.position);
 
             // Connects to the target root object, not to the target child's own force object.

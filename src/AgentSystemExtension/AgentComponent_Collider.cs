@@ -77,7 +77,7 @@ namespace AgentSystemExtension
             {
                 UnityEngine.Debug.LogError("Error: " + ex.Message);
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 设置碰撞体弹性

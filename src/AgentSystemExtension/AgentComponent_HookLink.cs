@@ -66,7 +66,7 @@ namespace AgentSystemExtension
             {
                 UnityEngine.Debug.LogError("Error: " + ex.Message);
             }
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -23,10 +23,8 @@ namespace AgentSystemExtension
                 if(_action == null)
                 {
                     _action = DependencyInjection.Container.Resolve<IPulleyGroupAction>();
-                    // This reads the action property while _action is already assigned, so the
-                    // base action gets the same instance. Resolve runs only once because _action
-                    // is no longer null after this line.
-                    _baseAction = action;
+                    // Shares the instance with the base class through its common interface.
+                    _baseAction = _action;
                     // A null resolve is only logged; the next access to action tries Resolve
                     // again.
                     if (_action == null)

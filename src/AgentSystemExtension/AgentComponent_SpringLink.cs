@@ -211,7 +211,7 @@ namespace AgentSystemExtension
             {
                 callback?.Call(this.Owner.insTable, ChangeLength, ChangeForce);
             });
-            action.RegisterShapeChangeCallBack(temp);
+            action?.RegisterShapeChangeCallBack(temp);
         }
 
         /// <summary>

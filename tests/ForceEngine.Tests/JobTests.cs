@@ -264,7 +264,7 @@ namespace ForceEngine.Tests
         public void Job13_HookLink_ConnectByPointsOrAnchorsBreakAndLock()
         {
             var agent = Model(out _, out var id, 1000, ("eye", 0.3f));
-            Model(out _, out var targetId, 500, ("ring", 2));
+            Model(out _, out var targetId, 500, ("ring", 2), ("ring/tip", 2.5f));
             var hk = Bound<AgentComponent_HookLink>(agent, id);
             var hook = EngineComponent<UnityHookLinkComponent>(id);
 
@@ -274,6 +274,8 @@ namespace ForceEngine.Tests
             Assert.Null(hook.Target);
             Assert.True(hk.ConnectTarget(targetId, "", "ring", "", "eye"));
             Assert.Equal((targetId, new Vector3(2, 0, 0), new Vector3(0.3f, 0, 0)), (hook.Target.ObjectId, hook.TargetPoint, hook.SelfPoint));
+            Assert.True(hk.ConnectTarget(targetId, "ring", "tip", "", ""));
+            Assert.Equal((targetId, new Vector3(2.5f, 0, 0)), (hook.Target.ObjectId, hook.TargetPoint));
             hk.LockRotation = true;
             Assert.True(hk.LockRotation);
         }

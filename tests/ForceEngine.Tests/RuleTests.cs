@@ -238,7 +238,8 @@ namespace ForceEngine.Tests
             Assert.Equal(8, log.Split("RopeLinkAction未绑定对象").Length - 1);
             Assert.Equal(-1, pg.GetHandleForceValue());
             AllFalse(() => pg.CreatePulley("a", "p", 0), () => pg.InitLineRope("r", "a", "b", "c", "", 0),
-                () => pg.RopeDefaultSetting("rope.mat", 0.1f), () => hk.LockRotation);
+                () => pg.RopeDefaultSetting("rope.mat", 0.1f), () => hk.LockRotation,
+                () => hk.ConnectTarget(targetId, "", Vector3.one, "", Vector3.one));
             Assert.Contains("Error: ", Logged(() => Assert.False(magnet.SetMagnet(1, 1, 1))));
         }
 
@@ -251,7 +252,8 @@ namespace ForceEngine.Tests
 
             var log = Logged(() => AllFalse(() => rp.StartNodeConnectTarget("no such id", "bare"),
                 () => rp.EndNodeConnectTarget(targetId, "nope"), () => rp.StartNodeConnectTarget(targetId, "nope", Vector3.one),
-                () => rp.EndNodeConnectTarget(targetId, "bare", Vector3.one)));
+                () => rp.EndNodeConnectTarget(targetId, "bare", Vector3.one), () => rp.StartNodeConnectTarget("no such id", "", Vector3.one),
+                () => rp.EndNodeConnectTarget("no such id", "bare", Vector3.one)));
             Assert.Contains("未找到指定的力学对象", log);
             Assert.Contains("未找到指定的ConnectPath节点", log);
             Assert.Null(EngineComponent<UnityRopeLinkComponent>(id).StartTarget);
