@@ -817,11 +817,7 @@ namespace ASEVLabForceEngine
             return forceComponent.GetForces();
         }
 
-        /// <summary>
-        /// new hides an inherited GetVelocity, so which method runs depends on the static type used
-        /// by the caller.
-        /// </summary>
-        public new Vector3 GetVelocity()
+        public Vector3 GetVelocity()
         {
             return forceComponent.GetVelocity();
         }

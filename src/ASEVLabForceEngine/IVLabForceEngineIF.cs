@@ -241,10 +241,7 @@ namespace ASEVLabForceEngine
 
         Vector3[] GetForces();
 
-        /// <summary>
-        /// Hides an inherited GetVelocity of the same signature.
-        /// </summary>
-        new Vector3 GetVelocity();
+        Vector3 GetVelocity();
     }
 
     /// <summary>
