@@ -37,20 +37,20 @@ namespace ASEVLabForceEngine
             {
                 return "";
             }
-            var handle = agent.agentObj;
-            GameObject obj = handle.transform.Find(childPath)?.gameObject;
+            var root = agent.agentObj;
+            GameObject obj = root.transform.Find(childPath)?.gameObject;
             if (obj == null)
             {
                 return "";
             }
             // Passes the agent's root object as the last argument; the root-only overload below
             // passes null instead.
-            var tempObj = engine.AddForceObject(entityID, obj, mass, isStatic, handle);
-            if (tempObj == null)
+            var forceObject = engine.AddForceObject(entityID, obj, mass, isStatic, root);
+            if (forceObject == null)
             {
                 return "";
             }
-            return tempObj.ObjectId;
+            return forceObject.ObjectId;
         }
         public string AddForceObject(ulong entityID, float mass, bool isStatic)
         {
@@ -63,13 +63,13 @@ namespace ASEVLabForceEngine
             {
                 return "";
             }
-            var handle = agent.agentObj;
-            var tempObj = engine.AddForceObject(entityID, handle, mass, isStatic, null);
-            if (tempObj == null)
+            var root = agent.agentObj;
+            var forceObject = engine.AddForceObject(entityID, root, mass, isStatic, null);
+            if (forceObject == null)
             {
                 return "";
             }
-            return tempObj.ObjectId;
+            return forceObject.ObjectId;
         }
         public void IgnoreObjectCollision(string obj1, string obj2, bool ignore)
         {

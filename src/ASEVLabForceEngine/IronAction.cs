@@ -25,8 +25,8 @@ namespace ASEVLabForceEngine
             {
                 // This requires a UnityRigidbodyComponent on the object; without one this line
                 // throws.
-                var mag = forceComponent.forceObject.GetComponent<UnityRigidbodyComponent>().IsStatic;
-                ForceMagnetMgr.Instance.AddIronObject(objectId, mag);
+                var isStatic = forceComponent.forceObject.GetComponent<UnityRigidbodyComponent>().IsStatic;
+                ForceMagnetMgr.Instance.AddIronObject(objectId, isStatic);
 
                 return true;
             }

@@ -121,14 +121,14 @@ namespace AgentSystemExtension
         {
             // Wraps the Lua function so the engine can call it with a plain delegate; the owner's
             // script table goes first, so Lua receives it as self.
-            Action<int ,Vector3 > ac = (int firctionType, Vector3 firctionValue) =>
+            Action<int ,Vector3 > onFrictionCallBack = (int frictionType, Vector3 frictionValue) =>
               {
                   // A null callback is tolerated here, so the engine may invoke the wrapper
                   // without effect.
-                  callback?.Call(this.Owner.insTable, firctionType, firctionValue);
+                  callback?.Call(this.Owner.insTable, frictionType, frictionValue);
               };
             // Unlike the other members, this uses the action without a null check.
-            action.RegisterFrictionCallBack(ac);
+            action.RegisterFrictionCallBack(onFrictionCallBack);
         }
 
         /// <summary>

@@ -25,10 +25,10 @@ namespace AgentSystemExtension
                     // missing, so this component can be the first to use the force engine.
                     if (!Autofac.DependencyInjection.Container.IsRegistered<IForceEngineAction>())
                     {
-                        var c = new Autofac.AutofacHelper();
+                        var helper = new Autofac.AutofacHelper();
                         // Building must happen before Resolve below, or the resolve has nothing to
                         // return.
-                        c.Build(Autofac.DependencyInjection.Container, Assembly.GetExecutingAssembly());
+                        helper.Build(Autofac.DependencyInjection.Container, Assembly.GetExecutingAssembly());
                     }
                     _ForceEngineAction = Autofac.DependencyInjection.Container.Resolve<IForceEngineAction>();
                     if (_ForceEngineAction == null)
@@ -74,9 +74,9 @@ namespace AgentSystemExtension
         {
             // Converts grams to kilograms; for example 2500 g gives 2.5 kg, and 0 or a negative
             // mass falls back to 1 kg.
-            float magni = mass > 0 ? mass / 1000.0f : 1.0f;
+            float kilograms = mass > 0 ? mass / 1000.0f : 1.0f;
             // Returns null if the engine action is unavailable, which Lua sees as nil.
-            return action?.AddForceObject(entityID, child_path, magni, isStatic);
+            return action?.AddForceObject(entityID, child_path, kilograms, isStatic);
         }
 
         /// <summary>

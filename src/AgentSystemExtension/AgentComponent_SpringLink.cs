@@ -207,11 +207,11 @@ namespace AgentSystemExtension
         {
             // Wraps the Lua function so it receives the owner's instance table as its first
             // argument, followed by the change length and the change force.
-            Action<double, double> temp = new Action<double, double>((double ChangeLength, double ChangeForce) =>
+            Action<double, double> onShapeChangeCallBack = (double ChangeLength, double ChangeForce) =>
             {
                 callback?.Call(this.Owner.insTable, ChangeLength, ChangeForce);
-            });
-            action?.RegisterShapeChangeCallBack(temp);
+            };
+            action?.RegisterShapeChangeCallBack(onShapeChangeCallBack);
         }
 
         /// <summary>
