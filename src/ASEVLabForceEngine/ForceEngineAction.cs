@@ -85,9 +85,8 @@ namespace ASEVLabForceEngine
 
         public void SetEnable(string objectId, bool enable)
         {
-            var temp = engine.GetForceObject(objectId);
             // An unknown objectId is ignored.
-            temp?.SetEnable(enable);
+            engine.GetForceObject(objectId)?.SetEnable(enable);
         }
 
         public void StartSimulation()

@@ -338,7 +338,7 @@ namespace ASEVLabForceEngine
             {
                 // Reads the static flag from the rigidbody component on the same force object, so
                 // a magnet needs one there or this line fails.
-                bool isStatic = (forceComponent.forceObject.GetComponent<UnityRigidbodyComponent>()).IsStatic;
+                bool isStatic = forceComponent.forceObject.GetComponent<UnityRigidbodyComponent>().IsStatic;
                 ForceMagnetMgr.Instance.AddMagnetObject(objectId, isStatic);
                 return true;
             }
@@ -389,7 +389,7 @@ namespace ASEVLabForceEngine
             if (child != null)
             {
                 ForceObject force = engine.GetForceObjectByGameObject(child.gameObject); 
-                return forceComponent.ConnectTarget((force));
+                return forceComponent.ConnectTarget(force);
             }
             Debug.Log("targetChildPath路径不存在"); 
             return false;
@@ -624,7 +624,7 @@ namespace ASEVLabForceEngine
             {
                 // Returns the RigidbodyConstraints flag bits as an int; 0 means no constraints and
                 // also means not found.
-                return ((int)component.constraints);
+                return (int)component.constraints;
             }
             return 0;
         }
@@ -783,12 +783,11 @@ namespace ASEVLabForceEngine
         {
             get
             {
-                return ((int)forceComponent.constraints);
+                return (int)forceComponent.constraints;
             }
             set
             {
-                RigidbodyConstraints rigidbodyConstraints = (RigidbodyConstraints)value;
-                forceComponent.constraints = rigidbodyConstraints;
+                forceComponent.constraints = (RigidbodyConstraints)value;
             }
         }
 

@@ -127,8 +127,7 @@ namespace ASEVLabForceEngine
             var selfPosition = selfRoot.InverseTransformPoint(selfAnchor.position);
 
             // Connects to the target root object, not to the target child's own force object.
-            bool result = selfForceComp.ConnectTarget(targetObj, targetPosition, selfPosition);
-            return result;
+            return selfForceComp.ConnectTarget(targetObj, targetPosition, selfPosition);
         }
         public bool LockRotation
         {

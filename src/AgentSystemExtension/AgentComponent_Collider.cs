@@ -145,7 +145,7 @@ namespace AgentSystemExtension
             {
                 return action.EnableUnityFriction(child_path, collider_path, isEnableUnityFriction);
             }
-            return false; ;
+            return false;
         }
 
         #endregion API for Lua
