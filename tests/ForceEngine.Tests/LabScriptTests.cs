@@ -11,14 +11,14 @@ using static ForceEngine.Tests.Lab;
 namespace ForceEngine.Tests
 {
     /// <summary>
-    /// One test a job of JOBS.md, through the components as a lab script joins them.
+    /// One test for each thing a lab script does, through the components as the script joins them.
     /// </summary>
-    public class JobTests
+    public class LabScriptTests
     {
         private static readonly Vector3 Up = new Vector3(0, 10, 0);
 
         [Fact]
-        public void Job01_AddForceObject_PutsModelAndChildrenInWithGrams()
+        public void AddForceObject_PutsModelAndChildrenInWithGrams()
         {
             var agent = Scene(out var entity, ("arm", 0), ("leg", 0));
 #pragma warning disable CS0618
@@ -36,7 +36,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job02_RemoveEnableIgnoreAndSimulation()
+        public void RemoveEnableIgnoreAndSimulation()
         {
             Model(out _, out var a, 1000);
             Model(out _, out var b, 1000);
@@ -60,7 +60,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job03_EveryComponent_BindsByIdEntityAndChildPath()
+        public void EveryComponent_BindsByIdEntityAndChildPath()
         {
             var agent = Model(out var entity, out var id, 1000, ("arm", 0));
             Engine.AddForceObject(entity, "arm", 100, false);
@@ -88,7 +88,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job04_Rigidbody_MassGravityStaticAndConstraints()
+        public void Rigidbody_MassGravityStaticAndConstraints()
         {
             var agent = Model(out var entity, out var id, 2000, ("arm", 0));
             Engine.AddForceObject(entity, "arm", 500, false);
@@ -115,7 +115,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job05_Rigidbody_CenterOfMass()
+        public void Rigidbody_CenterOfMass()
         {
             var agent = Model(out _, out var id, 1000);
             var rb = Bound<AgentComponent_Rigidbody>(agent, id);
@@ -132,7 +132,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job06_Rigidbody_ReadsForcesByTypeAndVelocity()
+        public void Rigidbody_ReadsForcesByTypeAndVelocity()
         {
             var agent = Model(out _, out var id, 2000);
             var rb = Bound<AgentComponent_Rigidbody>(agent, id);
@@ -152,7 +152,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job07_Rigidbody_CollisionCallsLua()
+        public void Rigidbody_CollisionCallsLua()
         {
             using var lua = new Lua();
             var agent = Model(out var entity, out var id, 1000, ("arm", 0));
@@ -175,7 +175,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job08_Force_ConstantForcesAddUpdateRemove()
+        public void Force_ConstantForcesAddUpdateRemove()
         {
             var agent = Model(out _, out var id, 1000);
             var rb = Bound<AgentComponent_Rigidbody>(agent, id);
@@ -194,7 +194,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job09_Force_InstantForceAndInitialVelocity()
+        public void Force_InstantForceAndInitialVelocity()
         {
             var agent = Model(out _, out var id, 2000);
             var rb = Bound<AgentComponent_Rigidbody>(agent, id);
@@ -209,7 +209,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job10_Collider_MaterialsTriggerEnableAndFriction()
+        public void Collider_MaterialsTriggerEnableAndFriction()
         {
             var agent = Model(out _, out var id, 1000, ("arm", 0), ("arm/tip", 0));
             var col = Bound<AgentComponent_Collider>(agent, id);
@@ -225,7 +225,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job11_Collider_FrictionCallsLua()
+        public void Collider_FrictionCallsLua()
         {
             using var lua = new Lua();
             var agent = Model(out _, out var id, 1000);
@@ -245,7 +245,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job12_GangGan_InitLinkAndUnlink()
+        public void GangGan_InitLinkAndUnlink()
         {
             var agent = Model(out _, out var id, 1000, ("arm", 0));
             Model(out _, out var otherId, 500);
@@ -261,7 +261,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job13_HookLink_ConnectByPointsOrAnchorsBreakAndLock()
+        public void HookLink_ConnectByPointsOrAnchorsBreakAndLock()
         {
             var agent = Model(out _, out var id, 1000, ("eye", 0.3f));
             Model(out _, out var targetId, 500, ("ring", 2), ("ring/tip", 2.5f));
@@ -281,7 +281,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job14_MagnetAndIron_ForceRadiusAttractAndIronSwitch()
+        public void MagnetAndIron_ForceRadiusAttractAndIronSwitch()
         {
             var magnetAgent = Model(out _, out var magnetId, 1000);
             var ironAgent = Model(out _, out var ironId, 500);
@@ -303,7 +303,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job15_KinematicMotion_StartChangeSetStopAndMove()
+        public void KinematicMotion_StartChangeSetStopAndMove()
         {
             var agent = Model(out _, out var id, 1000);
             var mo = Bound<AgentComponent_KinematicMotion>(agent, id);
@@ -321,7 +321,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job16_PulleyGroup_PulleysAndTheirGroups()
+        public void PulleyGroup_PulleysAndTheirGroups()
         {
             var agent = Model(out _, out var id, 1000, ("p1", 0), ("p2", 0));
             var pg = Bound<AgentComponent_PulleyGroup>(agent, id);
@@ -339,7 +339,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job17_PulleyGroup_GroupSetUpAndHandleForce()
+        public void PulleyGroup_GroupSetUpAndHandleForce()
         {
             var agent = Model(out _, out var id, 1000, ("group", 0), ("handle", 0), ("tray", 0), ("p1", 0));
             var pg = Bound<AgentComponent_PulleyGroup>(agent, id);
@@ -361,7 +361,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job18_PulleyGroup_LineRopes()
+        public void PulleyGroup_LineRopes()
         {
             var agent = Model(out _, out var id, 1000, ("handle", 0), ("tray", 0), ("p1", 0));
             var pg = Bound<AgentComponent_PulleyGroup>(agent, id);
@@ -376,7 +376,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job19_RopeLink_InitRadiusLengthFreezeDelete()
+        public void RopeLink_InitRadiusLengthFreezeDelete()
         {
             var agent = Model(out _, out var id, 1000);
             var rp = Bound<AgentComponent_RopeLink>(agent, id);
@@ -393,7 +393,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job20_RopeLink_EndsConnectByPointOrNodeAndBreak()
+        public void RopeLink_EndsConnectByPointOrNodeAndBreak()
         {
             var agent = Model(out _, out var id, 1000);
             Model(out var targetEntity, out var targetId, 500, ("knot", 0.5f));
@@ -415,7 +415,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job21_SpringLink_ConnectLengthsStiffnessAxisAndBreak()
+        public void SpringLink_ConnectLengthsStiffnessAxisAndBreak()
         {
             var agent = Model(out var entity, out var id, 1000, ("tip", 0.15f));
             Engine.AddForceObject(entity, "tip", 10, false);
@@ -436,7 +436,7 @@ namespace ForceEngine.Tests
         }
 
         [Fact]
-        public void Job22_SpringLink_ReadingsAndLuaCallback()
+        public void SpringLink_ReadingsAndLuaCallback()
         {
             using var lua = new Lua();
             var agent = Model(out var entity, out var id, 1000, ("tip", 0.15f));
