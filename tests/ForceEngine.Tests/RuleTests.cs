@@ -8,7 +8,7 @@ using static ForceEngine.Tests.Lab;
 namespace ForceEngine.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths the jobs rest on.
+    /// The rules, branches and error paths the lab script calls rest on.
     /// </summary>
     public class RuleTests
     {
